@@ -7,8 +7,14 @@ namespace TELTATRO.VideoProducerContext.APIClient.Tests;
 public sealed class StoryboardTests
 {
     private readonly RecordingHandler _backend = new();
-    private IStoryboardQueries Queries => _backend.Host().GetRequiredService<IStoryboardQueries>();
-    private IStoryboardCommands Commands => _backend.Host().GetRequiredService<IStoryboardCommands>();
+    private readonly IStoryboardQueries Queries;
+    private readonly IStoryboardCommands Commands;
+
+    public StoryboardTests()
+    {
+        var host = _backend.Host();
+        (Queries, Commands) = (host.GetRequiredService<IStoryboardQueries>(), host.GetRequiredService<IStoryboardCommands>());
+    }
 
     [Fact]
     public async Task Reads_answer_null_on_404_but_All_throws()
