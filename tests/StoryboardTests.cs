@@ -7,13 +7,13 @@ namespace TELTATRO.VideoProducerContext.APIClient.Tests;
 public sealed class StoryboardTests
 {
     private readonly RecordingHandler _backend = new();
-    private readonly IStoryboardQueries Queries;
-    private readonly IStoryboardCommands Commands;
+    private readonly IStoryboardQueries _queries;
+    private readonly IStoryboardCommands _commands;
 
     public StoryboardTests()
     {
         var host = _backend.Host();
-        (Queries, Commands) = (host.GetRequiredService<IStoryboardQueries>(), host.GetRequiredService<IStoryboardCommands>());
+        (_queries, _commands) = (host.GetRequiredService<IStoryboardQueries>(), host.GetRequiredService<IStoryboardCommands>());
     }
 
     [Fact]
@@ -25,11 +25,11 @@ public sealed class StoryboardTests
         _backend.Answer(HttpStatusCode.NotFound);
         _backend.Answer(HttpStatusCode.NotFound);
 
-        var found = await Queries.ByID(id);
+        var found = await _queries.ByID(id);
         Assert.Equal((id, 4, "bins/a", 1), (found!._id, found.Version, found.BinFolder, found.Keyframes.Count));
-        Assert.Null(await Queries.ByID(id));
-        Assert.Null(await Queries.ByBinFolder("bins/a b"));
-        var refused = await Assert.ThrowsAsync<HttpRequestException>(() => Queries.All());
+        Assert.Null(await _queries.ByID(id));
+        Assert.Null(await _queries.ByBinFolder("bins/a b"));
+        var refused = await Assert.ThrowsAsync<HttpRequestException>(() => _queries.All());
         Assert.Equal(HttpStatusCode.NotFound, refused.StatusCode);
         Assert.Equal(
             [$"/video-producer/storyboards/{id}", $"/video-producer/storyboards/{id}",
@@ -44,7 +44,7 @@ public sealed class StoryboardTests
         var storyboard = new Storyboard { Keyframes = { new Keyframe(), new Keyframe { _id = kept } } };
         _backend.Answer(HttpStatusCode.OK, """{"version":1,"binFolder":"from the backend"}""");
 
-        var saved = await Commands.Save(storyboard);
+        var saved = await _commands.Save(storyboard);
 
         Assert.NotEqual(Guid.Empty, storyboard._id);
         Assert.NotEqual(Guid.Empty, storyboard.Keyframes[0]._id);
@@ -63,11 +63,11 @@ public sealed class StoryboardTests
         _backend.Answer(HttpStatusCode.InternalServerError, "oops");
         var storyboard = new Storyboard();
 
-        var changed = await Assert.ThrowsAsync<StoryboardChangedException>(() => Commands.Save(storyboard));
+        var changed = await Assert.ThrowsAsync<StoryboardChangedException>(() => _commands.Save(storyboard));
         Assert.Equal("The storyboard is at version 3, not 2.", changed.Message);
-        changed = await Assert.ThrowsAsync<StoryboardChangedException>(() => Commands.Save(storyboard));
+        changed = await Assert.ThrowsAsync<StoryboardChangedException>(() => _commands.Save(storyboard));
         Assert.Equal(new StoryboardChangedException().Message, changed.Message);
-        var broken = await Assert.ThrowsAsync<HttpRequestException>(() => Commands.Save(storyboard));
+        var broken = await Assert.ThrowsAsync<HttpRequestException>(() => _commands.Save(storyboard));
         Assert.Equal((HttpStatusCode.InternalServerError, "Internal Server Error"), (broken.StatusCode, broken.Message));
         Assert.Equal(0, storyboard.Version);
     }
@@ -79,11 +79,11 @@ public sealed class StoryboardTests
         _backend.Answer(HttpStatusCode.OK, """{"mediaItemID":"00000000-0000-0000-0000-000000000001"}""");
         _backend.Answer(HttpStatusCode.Conflict, """{"title":"gone"}""");
 
-        var saved = await Commands.SaveKeyframe(keyframe);
+        var saved = await _commands.SaveKeyframe(keyframe);
         Assert.Equal(Guid.Parse("00000000-0000-0000-0000-000000000001"), saved.MediaItemID);
         Assert.Equal(Guid.Empty, keyframe.MediaItemID);
-        Assert.Equal("gone", (await Assert.ThrowsAsync<StoryboardChangedException>(() => Commands.SaveKeyframe(keyframe))).Message);
-        await Commands.MoveKeyframe(keyframe._id, 3);
+        Assert.Equal("gone", (await Assert.ThrowsAsync<StoryboardChangedException>(() => _commands.SaveKeyframe(keyframe))).Message);
+        await _commands.MoveKeyframe(keyframe._id, 3);
 
         Assert.NotEqual(Guid.Empty, keyframe._id);
         Assert.Equal($"/video-producer/keyframes/{keyframe._id}", _backend.Requests[0].Address);
@@ -95,7 +95,7 @@ public sealed class StoryboardTests
     public async Task Delete_sends_a_DELETE_to_the_storyboard()
     {
         var id = Guid.NewGuid();
-        await Commands.Delete(id);
+        await _commands.Delete(id);
         var request = Assert.Single(_backend.Requests);
         Assert.Equal((HttpMethod.Delete, $"/video-producer/storyboards/{id}"), (request.Method, request.Address));
     }
