@@ -31,7 +31,8 @@ app.Use(async (context, next) =>
 
 IResult Conflict(string title) => Results.Problem(title: title, statusCode: StatusCodes.Status409Conflict);
 IResult Found<T>(T? found) => found is null ? Results.NotFound() : Results.Ok(found);
-bool IsUnder(string path, string folder) => folder == "" || path.StartsWith(folder.TrimEnd('/') + "/");
+string InFolder(string folder, string name) => folder.TrimEnd('/') + "/" + name.TrimStart('/');
+bool IsUnder(string path, string folder) => folder == "" || path.StartsWith(InFolder(folder, ""));
 Keyframe? FindKeyframe(Guid id, out Storyboard? owner)
 {
     owner = storyboards.Values.FirstOrDefault(storyboard => storyboard.Keyframes.Any(keyframe => keyframe._id == id));
@@ -120,7 +121,7 @@ app.MapPost("video-producer/media-items/folder-rebase", (string oldFolder, strin
 {
     var moved = items.Values.Where(stored => IsUnder(stored.RelativePath, oldFolder)).ToList();
     foreach (var stored in moved)
-        stored.RelativePath = newFolder.TrimEnd('/') + "/" + stored.RelativePath[oldFolder.TrimEnd('/').Length..].TrimStart('/');
+        stored.RelativePath = InFolder(newFolder, stored.RelativePath[oldFolder.TrimEnd('/').Length..]);
     return moved.Count;
 });
 app.MapPost(itemAddress + "/move-references", (Guid id, Guid newMediaItemID) =>
@@ -134,7 +135,7 @@ app.MapPost("video-producer/media-items/overlay-pass", (string folder, string ow
     var added = 0;
     foreach (var file in files)
     {
-        var path = folder.TrimEnd('/') + "/" + file.Name;
+        var path = InFolder(folder, file.Name);
         if (items.Values.Any(stored => stored.RelativePath == path))
             continue;
         var id = Guid.NewGuid();
