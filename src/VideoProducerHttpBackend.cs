@@ -60,7 +60,7 @@ public sealed class VideoProducerHttpBackend
     }
 
     private static JsonContent Json<TBody>(TBody body) =>
-        System.Net.Http.Json.JsonContent.Create(body, typeof(TBody), options: VideoProducerHttpJson.Options);
+        JsonContent.Create(body, typeof(TBody), options: VideoProducerHttpJson.Options);
 
     private async Task<HttpResponseMessage> Send(HttpMethod method, string address, bool allowNotFound,
         CancellationToken token, HttpContent? content = null)
